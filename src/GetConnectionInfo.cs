@@ -152,13 +152,13 @@ namespace configCM
                      // The stages are tested from last to first so each line fills exactly one
                      // field. If the order were reversed, a flag set in one block would let the
                      // same line fall into the next block. The lines fill, in order,
-                     // machine/server, database, user, then password. foundUser is never set true,
-                     // so every later qualifying line overwrites the password.
+                     // machine/server, database, user, then password. foundUser marks that the
+                     // password has been read, so later lines are left alone.
                      if(foundConTbl == true && foundMachine == true && foundServer == true && foundUser != true)
                      {
                         meStr = line;
                         txtPass.Text = decrypt(getNextTag(meStr, delimString));
-                        foundUser = false;
+                        foundUser = true;
                      }  
                      if(foundConTbl == true && foundMachine == true && foundServer != true)
                      {
