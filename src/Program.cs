@@ -16,19 +16,21 @@ namespace configCM
          CConfigInfo cmConfig = new CConfigInfo(AppDomain.CurrentDomain.BaseDirectory);
          Form mainForm = new Form();
          TabControl tabs = new TabControl();
+         SetClaimsData claimsPage = new SetClaimsData(ref cmConfig);
          GetConnectionInfo connectionPage;
          Button okButton = new Button();
          mainForm.Text = "configCM";
          mainForm.ClientSize = new System.Drawing.Size(580, 400);
          tabs.Dock = DockStyle.Fill;
-         tabs.TabPages.Add(new SetClaimsData(ref cmConfig));
+         tabs.TabPages.Add(claimsPage);
          connectionPage = new GetConnectionInfo(ref cmConfig);
          tabs.TabPages.Add(connectionPage);
          okButton.Text = "OK";
          okButton.Dock = DockStyle.Bottom;
          okButton.Click += delegate
          {
-            if(connectionPage.processOK2() == true)
+            // Both pages save, each showing its own errors, before the window may close.
+            if(claimsPage.processOK2() & connectionPage.processOK2())
             {
                mainForm.Close();
             }

@@ -209,6 +209,63 @@ namespace configCM
       //==================
       private void processOK(object sender, EventArgs e)
       {
+         processOK2();
+      }
+      //==================
+      public bool processOK2()
+      {
+         String[] lines, tags, values;
+         int i, t;
+         tags = new String[] { "<START_DFLT_BASE_DIR>", "<START_DFLT_WORKING_DIR>" };
+         values = new String[] { addClaimsdataFld(), null };
+         values[1] = values[0] + @"\" + inputDefaultPractice.Text;
+         lines = new String[0];
+         try
+         {
+            if(File.Exists(segmentFile))
+            {
+               lines = File.ReadAllLines(segmentFile);
+            }
+            using(StreamWriter writer = File.CreateText(newSegmentFile))
+            {
+               // Every line is carried over, except that the value line after a tag takes the
+               // tag's new value. A tag that the file lacks is added with its value.
+               for(i = 0; i < lines.Length; i++)
+               {
+                  writer.WriteLine(lines[i]);
+                  t = Array.IndexOf(tags, lines[i]);
+                  if(t != -1)
+                  {
+                     writer.WriteLine(values[t]);
+                     i++;
+                  }
+               }
+               for(t = 0; t < tags.Length; t++)
+               {
+                  if(Array.IndexOf(lines, tags[t]) == -1)
+                  {
+                     writer.WriteLine(tags[t]);
+                     writer.WriteLine(values[t]);
+                  }
+               }
+            }
+            if(File.Exists(segmentFile))
+            {
+               File.Replace(newSegmentFile, segmentFile, lastSegmentFile);
+            }
+            else
+            {
+               File.Move(newSegmentFile, segmentFile);
+            }
+         }
+         catch(System.Exception e)
+         {
+            showAMessage("Claims data defaults could not be saved ... " + e.Message,
+                         "Severe ERROR SegmentID.ctl not written");
+            return false;
+         }
+         foundSegmentID = readSegmentID();
+         return true;
       }
       //==================
       private String setClaimsDataDirDefault()

@@ -11,8 +11,8 @@ using Xunit;
 public class PagesTests
 {
    //==================
-   // A new install folder holding only the page's own folder (data or Data): under MONO_IOMAP a
-   // second folder of the same name in another case would take the page's new files.
+   // A new install folder holding only pageFld (data or Data): under MONO_IOMAP a second folder
+   // of the same name in another case would take the page's new files.
    static CConfigInfo newInstall(String pageFld)
    {
       String fld = Path.Combine(Path.GetTempPath(), "configCM-" + Guid.NewGuid().ToString("N")) + "/";
@@ -133,5 +133,45 @@ public class PagesTests
       Assert.Equal(fld + "\\claimsdata", text(page, "inputClaimsDataFld"));
       answering(() => ((Button)page.Controls["defaultPracticeBrowse"]).PerformClick());
       Assert.Equal("claimsdata", text(page, "inputDefaultPractice"));
+   }
+   //==================
+   [Fact]
+   public void ClaimsSavedAreShownOnNextStart()
+   {
+      CConfigInfo cfg = newInstall("Data");
+      String[] old = { "<START_DFLT_BASE_DIR>", "d:\\work\\claimsdata", "kept line" };
+      File.WriteAllLines(cfg.getInstallFld() + "Data/SegmentID.ctl", old);
+      SetClaimsData page = new SetClaimsData(ref cfg);
+      bool saved = false;
+      page.Controls["inputClaimsDataFld"].Text = "e:\\office";
+      page.Controls["inputDefaultPractice"].Text = "Jones";
+      Assert.Empty(answering(() => saved = page.processOK2()));
+      Assert.True(saved);
+      Assert.Equal(new[] { "<START_DFLT_BASE_DIR>", "e:\\office\\claimsdata", "kept line",
+                           "<START_DFLT_WORKING_DIR>", "e:\\office\\claimsdata\\Jones" },
+                   File.ReadAllLines(cfg.getInstallFld() + "Data/SegmentID.ctl"));
+      Assert.Equal(old, File.ReadAllLines(cfg.getInstallFld() + "Data/SegmentIDLast.ctl"));
+      CConfigInfo next = new CConfigInfo(cfg.getInstallFld());
+      page = new SetClaimsData(ref next);
+      Assert.Equal("e:\\office\\claimsdata", text(page, "inputClaimsDataFld"));
+      Assert.Equal("Jones", text(page, "inputDefaultPractice"));
+   }
+   //==================
+   // The first save: it fails with the reason while there is no Data folder, then writes a new
+   // SegmentID.ctl, a blank practice included.
+   [Fact]
+   public void FirstClaimsSaveNeedsDataFolder()
+   {
+      CConfigInfo cfg = newInstall("");
+      SetClaimsData page = new SetClaimsData(ref cfg);
+      bool saved = true;
+      Assert.Equal(new[] { "SetClaimsData Dialog: Severe ERROR SegmentID.ctl not written" },
+                   answering(() => saved = page.processOK2()));
+      Assert.False(saved);
+      Directory.CreateDirectory(cfg.getInstallFld() + "Data");
+      Assert.Empty(answering(() => saved = page.processOK2()));
+      Assert.True(saved);
+      Assert.Equal(new[] { "<START_DFLT_BASE_DIR>", "c:\\claimsdata\\", "<START_DFLT_WORKING_DIR>", "c:\\claimsdata\\\\" },
+                   File.ReadAllLines(cfg.getInstallFld() + "Data/SegmentID.ctl"));
    }
 }
