@@ -17,13 +17,12 @@ namespace configCM
          Form mainForm = new Form();
          TabControl tabs = new TabControl();
          SetClaimsData claimsPage = new SetClaimsData(ref cmConfig);
-         GetConnectionInfo connectionPage;
+         GetConnectionInfo connectionPage = new GetConnectionInfo(ref cmConfig);
          Button okButton = new Button();
          mainForm.Text = "configCM";
          mainForm.ClientSize = new System.Drawing.Size(580, 400);
          tabs.Dock = DockStyle.Fill;
          tabs.TabPages.Add(claimsPage);
-         connectionPage = new GetConnectionInfo(ref cmConfig);
          tabs.TabPages.Add(connectionPage);
          okButton.Text = "OK";
          okButton.Dock = DockStyle.Bottom;
