@@ -144,10 +144,10 @@ namespace configCM
                foundPass = false;
                while((line = file.ReadLine()) != null)
                {
-                  // Only lines longer than four characters count, and lines starting with '\\' or
-                  // '<' are skipped. A skipped line does not advance to the next field, so a value
-                  // of four characters or fewer shifts every later field up by one.
-                  if(line.Length > 4  && line.Substring(0, 2) != strSep && line.Substring(0, 1) != "<")
+                  // Lines starting with '\\' or '<' are skipped, and so are blank lines before
+                  // the first field. Each other line fills the next field, however short, so a
+                  // blank database or user keeps its place.
+                  if((line.Length > 0 || foundConTbl == true) && !line.StartsWith(strSep) && !line.StartsWith("<"))
                   {
                      // The stages are tested from last to first so each line fills exactly one
                      // field. If the order were reversed, a flag set in one block would let the

@@ -71,6 +71,13 @@ public class PagesTests
       Assert.Equal(new[] { "HOSTA", "SQLONE", "CLAIMSDB", "Admin", "se,cr<et\\" },
                    new[] { text(again, "txtMachine"), text(again, "txtServer"), text(again, "txtDB"),
                            text(again, "txtUser"), text(again, "txtPass") });
+      // A short database name and a blank user keep their places.
+      again.Controls["txtDB"].Text = "MYDB";
+      again.Controls["txtUser"].Text = "";
+      Assert.Empty(answering(() => again.processOK2()));
+      Assert.Empty(answering(() => again = new GetConnectionInfo(ref cfg)));
+      Assert.Equal(new[] { "MYDB", "", "se,cr<et\\" },
+                   new[] { text(again, "txtDB"), text(again, "txtUser"), text(again, "txtPass") });
    }
    //==================
    [Fact]
