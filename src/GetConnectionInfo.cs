@@ -120,7 +120,7 @@ namespace configCM
       {
          Boolean rValue = true;
          String line; 
-         bool foundConTbl, foundMachine, foundServer, foundDB, foundUser, foundPass;
+         bool foundMachine, foundDB, foundUser, foundPass;
          String connectionDBTblFile, fldSep, strSep, delimString, meStr;
          StreamReader file = null;
          connectionDBTblFile = cmConfig.getInstallFld() + @"data\" + "ConnectionTable.ctl";
@@ -136,9 +136,7 @@ namespace configCM
                fldSep = @"\"; 
                strSep = @"\\";  
                delimString = ","; 
-               foundConTbl = false; 
                foundMachine = false; 
-               foundServer = false; 
                foundDB = false; 
                foundUser = false; 
                foundPass = false;
@@ -147,34 +145,32 @@ namespace configCM
                   // Lines starting with '\\' or '<' are skipped, and so are blank lines before
                   // the first field. Each other line fills the next field, however short, so a
                   // blank database or user keeps its place.
-                  if((line.Length > 0 || foundConTbl == true) && !line.StartsWith(strSep) && !line.StartsWith("<"))
+                  if((line.Length > 0 || foundMachine == true) && !line.StartsWith(strSep) && !line.StartsWith("<"))
                   {
                      // The stages are tested from last to first so each line fills exactly one
                      // field. If the order were reversed, a flag set in one block would let the
                      // same line fall into the next block. The lines fill, in order,
-                     // machine/server, database, user, then password. foundUser marks that the
-                     // password has been read, so later lines are left alone.
-                     if(foundConTbl == true && foundMachine == true && foundServer == true && foundUser != true)
+                     // machine/server, database, user, then password. Once the password is read,
+                     // later lines are left alone.
+                     if(foundMachine == true && foundDB == true && foundUser == true && foundPass != true)
                      {
                         meStr = line;
                         txtPass.Text = decrypt(getNextTag(meStr, delimString));
-                        foundUser = true;
+                        foundPass = true;
                      }  
-                     if(foundConTbl == true && foundMachine == true && foundServer != true)
+                     if(foundMachine == true && foundDB == true && foundUser != true)
                      {
                         meStr = line;
                         txtUser.Text = getNextTag(meStr, delimString);
-                        foundServer = true;
+                        foundUser = true;
                      } 
-                     // foundMachine here marks that the database line has been read, and
-                     // foundServer marks that the user line has been read.
-                     if(foundConTbl == true && foundMachine != true)
+                     if(foundMachine == true && foundDB != true)
                      {
                         meStr = line;
                         txtDB.Text = getNextTag(meStr, delimString);
-                        foundMachine = true;
+                        foundDB = true;
                      }
-                     if(foundConTbl != true)
+                     if(foundMachine != true)
                      {
                         meStr = line;
                         // On the first line, text before the first backslash is the machine and
@@ -187,7 +183,7 @@ namespace configCM
                            meStr = line.Substring(line.IndexOf(fldSep) + 1);
                            txtServer.Text = getNextTag(meStr, delimString);
                         }
-                        foundConTbl = true;
+                        foundMachine = true;
                      }
                   }
                }
