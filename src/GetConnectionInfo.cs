@@ -35,11 +35,8 @@ namespace configCM
       public bool processOK2()
       {
          StreamWriter file;
-         String mName, sName, pwdName, connectionDir;
+         String connectionDir;
          bool returnValue = true;
-         Exception exitmsg = null;
-         file = null;
-         exitmsg = null;
          // A blank or whitespace machine name skips writing entirely but still returns true. The
          // label describes a blank machine as the way to skip a connection reset.
          if(String.IsNullOrEmpty(txtMachine.Text.Trim()))
@@ -60,10 +57,8 @@ namespace configCM
                }
                catch(System.Exception e)
                {
-                  exitmsg = e;
-
                   showAMessage("Existing Connection table could not be deleted ... " + 
-                                          exitmsg.Message,
+                                          e.Message,
                                           "Severe ERROR Connection Table not written");
 
                   returnValue = false;
@@ -76,11 +71,8 @@ namespace configCM
                // machine\server, database, user, encrypted password, then the end tag. The tag
                // lines begin with '<' and are skipped on read.
                file.WriteLine("<START_CONNECTIONINFO_TBL>");
-               mName = (txtMachine.Text);
-               sName = (txtServer.Text);
-               file.WriteLine(mName + @"\" + sName);
-               pwdName = (txtDB.Text);
-               file.WriteLine(pwdName);
+               file.WriteLine(txtMachine.Text + @"\" + txtServer.Text);
+               file.WriteLine(txtDB.Text);
                file.WriteLine(txtUser.Text);
                file.WriteLine(encrypt(txtPass.Text));
                file.WriteLine("<END_CONNECTIONINFO_TBL>");
@@ -90,9 +82,8 @@ namespace configCM
             }
             catch(System.Exception e)
             {
-               exitmsg = e;
                showAMessage("Connection information could not be saved ... " + 
-                                       exitmsg.Message,
+                                       e.Message,
                                        "Severe ERROR Connection Table not written");
                returnValue = false;
             }
@@ -121,13 +112,9 @@ namespace configCM
          Boolean rValue = true;
          String line; 
          bool foundMachine, foundDB, foundUser, foundPass;
-         String connectionDBTblFile, fldSep, strSep, delimString, meStr;
+         String connectionDBTblFile, fldSep, strSep, delimString;
          StreamReader file = null;
          connectionDBTblFile = cmConfig.getInstallFld() + @"data\" + "ConnectionTable.ctl";
-         Exception excError = null;
-         line = null;
-         meStr = null;
-         excError = null;
          if(File.Exists (connectionDBTblFile))
          {
             try
@@ -154,34 +141,29 @@ namespace configCM
                      // later lines are left alone.
                      if(foundMachine == true && foundDB == true && foundUser == true && foundPass != true)
                      {
-                        meStr = line;
-                        txtPass.Text = decrypt(getNextTag(meStr, delimString));
+                        txtPass.Text = decrypt(getNextTag(line, delimString));
                         foundPass = true;
                      }  
                      if(foundMachine == true && foundDB == true && foundUser != true)
                      {
-                        meStr = line;
-                        txtUser.Text = getNextTag(meStr, delimString);
+                        txtUser.Text = getNextTag(line, delimString);
                         foundUser = true;
                      } 
                      if(foundMachine == true && foundDB != true)
                      {
-                        meStr = line;
-                        txtDB.Text = getNextTag(meStr, delimString);
+                        txtDB.Text = getNextTag(line, delimString);
                         foundDB = true;
                      }
                      if(foundMachine != true)
                      {
-                        meStr = line;
                         // On the first line, text before the first backslash is the machine and
                         // text after it, up to any comma, is the server. For example, HOST\SQL1
                         // gives HOST and SQL1. With no backslash, the whole line becomes the
                         // machine and the server box is left unchanged.
-                        txtMachine.Text = getNextTag(meStr, fldSep);
+                        txtMachine.Text = getNextTag(line, fldSep);
                         if(line.IndexOf(fldSep) != -1 && line.Length > line.IndexOf(fldSep) + 1)
                         {
-                           meStr = line.Substring(line.IndexOf(fldSep) + 1);
-                           txtServer.Text = getNextTag(meStr, delimString);
+                           txtServer.Text = getNextTag(line.Substring(line.IndexOf(fldSep) + 1), delimString);
                         }
                         foundMachine = true;
                      }
@@ -193,9 +175,8 @@ namespace configCM
             }
             catch(System.Exception e)
             {
-               excError = e;
                showAMessage("Connection information could not be read ... " + 
-                                       excError.Message,
+                                       e.Message,
 
                             "Warning: Connection Table not read");
 
