@@ -35,7 +35,7 @@ namespace configCM
       public bool processOK2()
       {
          StreamWriter file;
-         String connectionDir;
+         String connectionDBTblFile;
          bool returnValue = true;
          // A blank or whitespace machine name skips writing entirely but still returns true. The
          // label describes a blank machine as the way to skip a connection reset.
@@ -46,14 +46,14 @@ namespace configCM
          }
          else
          {
-            connectionDir = cmConfig.getInstallFld() + @"data\ConnectionTable.ctl";
-            if(System.IO.File.Exists(connectionDir) == true)
+            connectionDBTblFile = cmConfig.getInstallFld() + @"data\ConnectionTable.ctl";
+            if(System.IO.File.Exists(connectionDBTblFile) == true)
             {
                try
                {
                   // If the delete fails, the result is already false, but the write below is still
                   // attempted. CreateText would overwrite the file anyway.
-                  System.IO.File.Delete(connectionDir);
+                  System.IO.File.Delete(connectionDBTblFile);
                }
                catch(System.Exception e)
                {
@@ -66,7 +66,7 @@ namespace configCM
             }
             try
             {
-               file = System.IO.File.CreateText(connectionDir);
+               file = System.IO.File.CreateText(connectionDBTblFile);
                // The layout written here is what loadConnectionTable expects: the start tag,
                // machine\server, database, user, encrypted password, then the end tag. The tag
                // lines begin with '<' and are skipped on read.
@@ -114,7 +114,7 @@ namespace configCM
          bool foundMachine, foundDB, foundUser, foundPass;
          String connectionDBTblFile, fldSep, strSep, delimString;
          StreamReader file = null;
-         connectionDBTblFile = cmConfig.getInstallFld() + @"data\" + "ConnectionTable.ctl";
+         connectionDBTblFile = cmConfig.getInstallFld() + @"data\ConnectionTable.ctl";
          if(File.Exists (connectionDBTblFile))
          {
             try
