@@ -190,11 +190,7 @@ namespace configCM
       //==================
       private void showAMessage(String msg, String cap)
       {
-         String lMsg, lCap;
-         lMsg = msg;
-         lCap = "GetConnectionInfo Dialog: " + cap;
-         MessageBoxButtons b = MessageBoxButtons.OK;
-         DialogResult r = MessageBox.Show (lMsg, lCap, b);
+         MessageBox.Show (msg, "GetConnectionInfo Dialog: " + cap, MessageBoxButtons.OK);
       }
       #region Component Designer generated code
       private void InitializeComponent()

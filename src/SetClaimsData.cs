@@ -62,9 +62,7 @@ namespace configCM
       //==================
       private void showAMessage (string message, string caption)
       {
-         caption = "SetClaimsData Dialog: " + caption;
-         MessageBoxButtons buttons = MessageBoxButtons.OK;
-         DialogResult result = MessageBox.Show (message, caption, buttons);
+         MessageBox.Show (message, "SetClaimsData Dialog: " + caption, MessageBoxButtons.OK);
       }
       #region Component Designer generated code
       //==================
