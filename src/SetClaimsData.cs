@@ -189,9 +189,9 @@ namespace configCM
          fbd.SelectedPath = inputClaimsDataFld.Text;
          // The dialog starts inside the current practice only when that subfolder exists under the
          // data folder. Otherwise it starts at the data folder itself.
-         if( !string.IsNullOrEmpty(inputDefaultPractice.Text) && Directory.Exists(inputClaimsDataFld.Text + @"" + @"\" + inputDefaultPractice.Text))
+         if( !string.IsNullOrEmpty(inputDefaultPractice.Text) && Directory.Exists(inputClaimsDataFld.Text + @"\" + inputDefaultPractice.Text))
          {
-            fbd.SelectedPath = inputClaimsDataFld.Text + @"" + @"\" + inputDefaultPractice.Text;
+            fbd.SelectedPath = inputClaimsDataFld.Text + @"\" + inputDefaultPractice.Text;
          }
          DialogResult rValue = fbd.ShowDialog();
          if (rValue == DialogResult.OK)
@@ -282,8 +282,7 @@ namespace configCM
       //==================
       private String setDefaultPracticeDirDefault()
       {
-         String pDirName = cmConfig.getSegPractice();
-         return pDirName;
+         return cmConfig.getSegPractice();
       }
       //==================
       private String addClaimsdataFld()
@@ -307,8 +306,6 @@ namespace configCM
          String line, pDirName;
          StreamReader reader = null;
          FileStream inputStream = null;
-         reader = null;
-         pDirName = null;
          // A missing file returns false and leaves cmConfig untouched. An existing file returns
          // true even when neither tag is found.
          if(File.Exists(segmentFile))
