@@ -226,7 +226,7 @@ namespace configCM
          // labelDB
          labelDB.AutoSize = true;
          labelDB.Location = new System.Drawing.Point(58, 157);
-         labelDB.Name = "label2";
+         labelDB.Name = "labelDB";
          labelDB.Size = new System.Drawing.Size(69, 13);
          labelDB.TabIndex = 10;
          labelDB.Text = "DB Name:";
